@@ -329,13 +329,20 @@ namespace TALDAREN.Framework.Expression.Functions
             // This counts the working days in the calendar span from start to start+days,
             // including both ends. Negative days make the span reversed, so NETWORKDAYS returns
             // null.
-            var end_date = NETWORKDAYS(start_date, start_date.Value.AddDays(decimal.ToInt32(days.Value)), holiday);
+            var result = start_date.Value.AddDays(decimal.ToInt32(days.Value));
+            var end_date = NETWORKDAYS(start_date, result, holiday);
             if (end_date == null) return null;
-            // The shortfall is how many working days the calendar span is missing. It is added
-            // once as extra calendar days. For example, Friday with days=3 spans Friday to Monday,
-            // which has 2 working days. That gives x=1 and a result of Tuesday.
-            var x = days - end_date;
-            return start_date.Value.AddDays(decimal.ToInt32(days.Value) + decimal.ToInt32(x.Value));
+            // The span must hold days working days after the start, plus the start itself when it
+            // is one. The shortfall is added as extra calendar days until none is left; each
+            // calendar day adds at most one working day, so the result never overshoots. For
+            // example, Friday with days=3 spans Friday to Monday, which has 2 of the 4 working
+            // days wanted. That gives x=2, then Wednesday.
+            var target = days + NETWORKDAYS(start_date, start_date, holiday);
+            for (var x = target - end_date; x > 0; x = target - NETWORKDAYS(start_date, result, holiday))
+            {
+                result = result.AddDays(decimal.ToInt32(x.Value));
+            }
+            return result;
         }
 
         /// <summary>
