@@ -326,21 +326,22 @@ namespace TALDAREN.Framework.Expression.Functions
             params DateTime?[] holiday)
         {
             if (start_date == null || days == null) return null;
-            // This counts the working days in the calendar span from start to start+days,
-            // including both ends. Negative days make the span reversed, so NETWORKDAYS returns
-            // null.
+            // This counts the working days in the calendar span between start and start+days,
+            // including both ends. Negative days count the span backwards, from the result up to
+            // the start.
             var result = start_date.Value.AddDays(decimal.ToInt32(days.Value));
-            var end_date = NETWORKDAYS(start_date, result, holiday);
+            Func<decimal?> count = () => days < 0 ? NETWORKDAYS(result, start_date, holiday) : NETWORKDAYS(start_date, result, holiday);
+            var end_date = count();
             if (end_date == null) return null;
-            // The span must hold days working days after the start, plus the start itself when it
-            // is one. The shortfall is added as extra calendar days until none is left; each
-            // calendar day adds at most one working day, so the result never overshoots. For
-            // example, Friday with days=3 spans Friday to Monday, which has 2 of the 4 working
-            // days wanted. That gives x=2, then Wednesday.
-            var target = days + NETWORKDAYS(start_date, start_date, holiday);
-            for (var x = target - end_date; x > 0; x = target - NETWORKDAYS(start_date, result, holiday))
+            // The span must hold as many working days beyond the start as the whole part of days,
+            // plus the start itself when it is one. The shortfall is added as extra calendar days, away from the
+            // start, until none is left; each calendar day adds at most one working day, so the
+            // result never overshoots. For example, Friday with days=3 spans Friday to Monday,
+            // which has 2 of the 4 working days wanted. That gives x=2, then Wednesday.
+            var target = Math.Abs(decimal.Truncate(days.Value)) + NETWORKDAYS(start_date, start_date, holiday);
+            for (var x = target - end_date; x > 0; x = target - count())
             {
-                result = result.AddDays(decimal.ToInt32(x.Value));
+                result = result.AddDays(Math.Sign(days.Value) * decimal.ToInt32(x.Value));
             }
             return result;
         }
@@ -410,14 +411,13 @@ namespace TALDAREN.Framework.Expression.Functions
             // Every whole week holds exactly two weekend days. For example, Monday 2024-01-01 to
             // Sunday 2024-01-07 gives days=7 and weeks=1, so the result is 5.
             days -= (weeks + weeks);
-            // Each holiday inside the range subtracts one day. This happens without checking
-            // whether the holiday falls on a weekend or repeats another holiday. Null entries and
-            // time of day are ignored.
+            // Each holiday inside the range that falls on a weekday subtracts one day, once
+            // however often it is listed. Null entries and time of day are ignored.
             if (holiday != null)
             {
-                foreach (var i in holiday.Where(x => x != null).Select(x => x.Value.Date))
+                foreach (var i in holiday.Where(x => x != null).Select(x => x.Value.Date).Distinct())
                 {
-                    if (x <= i && i <= y)
+                    if (x <= i && i <= y && i.DayOfWeek != DayOfWeek.Saturday && i.DayOfWeek != DayOfWeek.Sunday)
                     {
                         days -= 1;
                     }
@@ -980,10 +980,10 @@ namespace TALDAREN.Framework.Expression.Functions
             const int maximum = 255;
             if (number == null) return null;
             if (number < minimum || number > maximum) return null;// Excel 中的 UNICODE 字符是十六进制数字，非 ANSI 字符
-            // The byte is decoded with Encoding.Default, so the character returned depends on that
-            // encoding.
+            // The byte is decoded as Latin-1, whose codes 1 to 255 are the Unicode characters of
+            // the same number.
             var bs = new[] { decimal.ToByte(number.Value) };
-            return Encoding.Default.GetString(bs);
+            return Encoding.Latin1.GetString(bs);
         }
 
         /// <summary>
@@ -997,9 +997,9 @@ namespace TALDAREN.Framework.Expression.Functions
             string text)
         {
             if (text == null || text.Length == 0) return null;
-            // This returns the first byte of the first UTF-16 char in Encoding.Default, not
-            // necessarily the whole code point.
-            return Encoding.Default.GetBytes(text.Substring(0, 1))[0];
+            // This returns the Latin-1 byte of the first UTF-16 char, the code that CHAR turns
+            // back into it; a char beyond Latin-1 gives the code of "?".
+            return Encoding.Latin1.GetBytes(text.Substring(0, 1))[0];
         }
 
         /// <summary>
@@ -1020,9 +1020,9 @@ namespace TALDAREN.Framework.Expression.Functions
         {
             if (find_text == null || within_text == null || start_num == null || start_num.Value < decimal.One) return null;
             // This converts the 1-based position to a 0-based index. A start past the end is
-            // clamped to the last character.
+            // clamped to the last character, or to 0 in an empty text.
             var start_num_pos = decimal.ToInt32(start_num.Value - decimal.One);
-            start_num_pos = start_num_pos > within_text.Length - 1 ? within_text.Length - 1 : start_num_pos;
+            start_num_pos = start_num_pos > within_text.Length - 1 ? Math.Max(within_text.Length - 1, 0) : start_num_pos;
             // When the text is not found, IndexOf's -1 becomes 0. For example, FIND("b","abc")
             // gives 2 and FIND("z","abc") gives 0.
             return within_text.IndexOf(find_text, start_num_pos) + 1;
@@ -1039,9 +1039,9 @@ namespace TALDAREN.Framework.Expression.Functions
             params string[] text)
         {
             if (text == null || text.Length == 0) return null;
-            // Null, empty and whitespace-only pieces are skipped entirely, so CONCATENATE("a","
-            // ","b") gives "ab".
-            return string.Concat(text.Where(x => !string.IsNullOrWhiteSpace(x)));
+            // Null and empty pieces are skipped; whitespace is kept, so CONCATENATE("a"," ","b")
+            // gives "a b".
+            return string.Concat(text.Where(x => !string.IsNullOrEmpty(x)));
         }
 
         /// <summary>
