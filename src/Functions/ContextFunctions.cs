@@ -331,15 +331,14 @@ namespace TALDAREN.Framework.Expression.Functions
             // the start.
             var result = start_date.Value.AddDays(decimal.ToInt32(days.Value));
             Func<decimal?> count = () => days < 0 ? NETWORKDAYS(result, start_date, holiday) : NETWORKDAYS(start_date, result, holiday);
-            var end_date = count();
-            if (end_date == null) return null;
             // The span must hold as many working days beyond the start as the whole part of days,
-            // plus the start itself when it is one. The shortfall is added as extra calendar days, away from the
-            // start, until none is left; each calendar day adds at most one working day, so the
-            // result never overshoots. For example, Friday with days=3 spans Friday to Monday,
-            // which has 2 of the 4 working days wanted. That gives x=2, then Wednesday.
+            // plus the start itself when it is one. The shortfall is added as extra calendar
+            // days, away from the start, until none is left; each calendar day adds at most one
+            // working day, so the result never overshoots. For example, Friday with days=3 spans
+            // Friday to Monday, which has 2 of the 4 working days wanted. That gives x=2, then
+            // Wednesday.
             var target = Math.Abs(decimal.Truncate(days.Value)) + NETWORKDAYS(start_date, start_date, holiday);
-            for (var x = target - end_date; x > 0; x = target - count())
+            for (var x = target - count(); x > 0; x = target - count())
             {
                 result = result.AddDays(Math.Sign(days.Value) * decimal.ToInt32(x.Value));
             }
