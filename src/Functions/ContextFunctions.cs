@@ -176,7 +176,7 @@ namespace TALDAREN.Framework.Expression.Functions
                     // This is a whole-year count. One year is taken off when the anniversary has
                     // not yet been reached in the end year. For example, 2020-03-15 to 2024-03-14
                     // gives 4-1=3.
-                    int K = end_date.Value.Year - start_date.Value.Year;
+                    int years = end_date.Value.Year - start_date.Value.Year;
                     if (
                         end_date.Value.Month < start_date.Value.Month
                         ||
@@ -185,17 +185,17 @@ namespace TALDAREN.Framework.Expression.Functions
                             &&
                             end_date.Value.Day < start_date.Value.Day
                         )
-                    ) K--;
-                    return K;
+                    ) years--;
+                    return years;
                 case "M":
                     // This is a month count from year and month alone. For example, 2024-01-31 to
                     // 2024-02-29 gives 1, and then 0 because day 29 comes before day 31.
-                    int M = (end_date.Value.Year - start_date.Value.Year) * 12 + end_date.Value.Month - start_date.Value.Month;
+                    int months = (end_date.Value.Year - start_date.Value.Year) * 12 + end_date.Value.Month - start_date.Value.Month;
                     if (end_date.Value.Day < start_date.Value.Day)
                     {
-                        M--;
+                        months--;
                     }
-                    return M;
+                    return months;
                 case "D":
                     // TimeSpan.Days drops any partial day, so times of day can reduce the count by
                     // one.
@@ -414,9 +414,9 @@ namespace TALDAREN.Framework.Expression.Functions
             // however often it is listed. Null entries and time of day are ignored.
             if (holiday != null)
             {
-                foreach (var i in holiday.Where(x => x != null).Select(x => x.Value.Date).Distinct())
+                foreach (var date in holiday.Where(x => x != null).Select(x => x.Value.Date).Distinct())
                 {
-                    if (x <= i && i <= y && i.DayOfWeek != DayOfWeek.Saturday && i.DayOfWeek != DayOfWeek.Sunday)
+                    if (x <= date && date <= y && date.DayOfWeek != DayOfWeek.Saturday && date.DayOfWeek != DayOfWeek.Sunday)
                     {
                         days -= 1;
                     }
@@ -464,8 +464,8 @@ namespace TALDAREN.Framework.Expression.Functions
                     // The offset from type 11 says how many days past Monday the week begins. For
                     // example, type 11 gives offset 0, so Monday (1) returns 1 and Sunday (0)
                     // wraps to 7.
-                    var _r = return_type.Value - 11;//同周之内的偏移量
-                    var i = day - _r;
+                    var offset = return_type.Value - 11;//同周之内的偏移量
+                    var i = day - offset;
                     // A day on or before the offset wraps into the previous week's numbering by
                     // adding 7.
                     if (i <= 0) i = 7 + i;
@@ -1101,14 +1101,14 @@ namespace TALDAREN.Framework.Expression.Functions
             decimal? num_chars)
         {
             if (text == null || start_num == null || num_chars == null || text.Length == 0 || start_num.Value < decimal.One || num_chars.Value < decimal.Zero) return null;
-            var start_num_post = decimal.ToInt32(start_num.Value - decimal.One);
+            var start_num_pos = decimal.ToInt32(start_num.Value - decimal.One);
             // A start past the end is clamped to the last character instead of giving an empty
             // result.
-            start_num_post = start_num_post > text.Length - 1 ? text.Length - 1 : start_num_post;
+            start_num_pos = start_num_pos > text.Length - 1 ? text.Length - 1 : start_num_pos;
             // The length is capped at what remains after the start. For example, MID("abcdef",3,2)
             // gives "cd", and MID("abcdef",5,10) gives "ef".
-            var num_chars_pos = num_chars.Value > text.Length - start_num_post ? text.Length - start_num_post : decimal.ToInt32(num_chars.Value);
-            return text.Substring(start_num_post, num_chars_pos);
+            var length = num_chars.Value > text.Length - start_num_pos ? text.Length - start_num_pos : decimal.ToInt32(num_chars.Value);
+            return text.Substring(start_num_pos, length);
         }
 
         /// <summary>
@@ -1133,15 +1133,15 @@ namespace TALDAREN.Framework.Expression.Functions
             // A num_chars below 1 gives null, so this function cannot insert text without removing
             // at least one character.
             if (old_text == null || start_num == null || num_chars == null || new_text == null || old_text.Length == 0 || start_num.Value < decimal.One || num_chars.Value < decimal.One) return null;
-            var start_num_post = decimal.ToInt32(start_num.Value - decimal.One);
-            start_num_post = start_num_post > old_text.Length - 1 ? old_text.Length - 1 : start_num_post;
-            var start = old_text.Substring(0, start_num_post);
+            var start_num_pos = decimal.ToInt32(start_num.Value - decimal.One);
+            start_num_pos = start_num_pos > old_text.Length - 1 ? old_text.Length - 1 : start_num_pos;
+            var start = old_text.Substring(0, start_num_pos);
             var center = new_text;
             // This is the index just past the replaced span. If it reaches the end, nothing is
             // kept after the new text. For example, REPLACE("abcdef",2,3,"X") gives "aXef".
-            var _small = start_num_post + decimal.ToInt32(num_chars.Value);
+            var end_index = start_num_pos + decimal.ToInt32(num_chars.Value);
             var end = string.Empty;
-            if (old_text.Length > _small) end = old_text.Substring(_small, old_text.Length - _small);
+            if (old_text.Length > end_index) end = old_text.Substring(end_index, old_text.Length - end_index);
             return start + center + end;
         }
 
@@ -1164,10 +1164,10 @@ namespace TALDAREN.Framework.Expression.Functions
             [ParameterDescription("可选，替换第几个匹配")]
             decimal? instance_num = default)
         {
-            const int minimun_instance_num = 1;
+            const int minimum_instance_num = 1;
             if (text == null || old_text == null || new_text == null) return null;
             // A missing or below-1 instance number replaces every match.
-            if (instance_num == null || instance_num < minimun_instance_num) return text.Replace(old_text, new_text);
+            if (instance_num == null || instance_num < minimum_instance_num) return text.Replace(old_text, new_text);
             int n = 0, i = 0;
             while (i != -1)
             {
