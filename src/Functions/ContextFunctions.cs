@@ -492,8 +492,7 @@ namespace TALDAREN.Framework.Expression.Functions
             // return_type minus 1 is cast to DayOfWeek, so 1 means weeks start on Sunday and 2
             // means Monday. With FirstDay, week 1 is the partial week containing 1 January. The
             // result depends on the current culture's calendar.
-            var start = CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(datetime.Value.Date, CalendarWeekRule.FirstDay, (DayOfWeek)(decimal.Zero + return_type.Value - decimal.One));
-            return start;
+            return CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(datetime.Value.Date, CalendarWeekRule.FirstDay, (DayOfWeek)(return_type.Value - decimal.One));
         }
 
         #endregion
@@ -798,11 +797,9 @@ namespace TALDAREN.Framework.Expression.Functions
             if (sum == null) return null;
             // SUM returns null when every value is null, so the divisor below is always at least
             // 1. For example, (1, null, 3) gives 4/2=2.
-            decimal? sum_ = sum;
             // Only non-null values are counted, which matches the values that SUM added.
             decimal count = COUNT(number);
-            if (sum_ == null) return null;
-            return sum_.Value / count;
+            return sum.Value / count;
         }
 
         /// <summary>
@@ -855,9 +852,8 @@ namespace TALDAREN.Framework.Expression.Functions
             if (items.Length % 2 == 0)
             {
                 decimal? sum = items[items.Length / 2 - 1] + items[items.Length / 2];
-                var denominator = (decimal)take;
                 if (sum == null) return null;
-                return sum.Value / denominator;
+                return sum.Value / take;
             }
             return items[items.Length / 2];
         }
@@ -876,10 +872,7 @@ namespace TALDAREN.Framework.Expression.Functions
             // Nulls are dropped first. With a single value the range is 0.
             var items = number.Where(x => x != null).OrderBy(x => x).ToArray();
             if (items.Length == 0) return null;
-            decimal? max = items[items.Length - 1];
-            decimal? min = items[0];
-            if (max == null || min == null) return null;
-            return max.Value - min.Value;
+            return items[items.Length - 1] - items[0];
         }
 
         private decimal Round(decimal value, decimal digits, MidpointRounding mode)
@@ -1136,13 +1129,12 @@ namespace TALDAREN.Framework.Expression.Functions
             var start_num_pos = decimal.ToInt32(start_num.Value - decimal.One);
             start_num_pos = start_num_pos > old_text.Length - 1 ? old_text.Length - 1 : start_num_pos;
             var start = old_text.Substring(0, start_num_pos);
-            var center = new_text;
             // This is the index just past the replaced span. If it reaches the end, nothing is
             // kept after the new text. For example, REPLACE("abcdef",2,3,"X") gives "aXef".
             var end_index = start_num_pos + decimal.ToInt32(num_chars.Value);
             var end = string.Empty;
             if (old_text.Length > end_index) end = old_text.Substring(end_index, old_text.Length - end_index);
-            return start + center + end;
+            return start + new_text + end;
         }
 
         /// <summary>
@@ -1177,7 +1169,7 @@ namespace TALDAREN.Framework.Expression.Functions
                 if (i != -1)
                 {
                     n++;
-                    if ((decimal)n == instance_num)
+                    if (n == instance_num)
                     {
                         return text.Substring(0, i) + new_text + text.Substring(i + old_text.Length);
                     }
