@@ -23,7 +23,7 @@ namespace TALDAREN.Framework.Expression.Tests
                 Segment = functionSegment;
                 return $"{Name}.{function}";
             }
-            public string[] DetectFunctionParameter(string funtion, string functionSegment, IServiceProvider serviceProvider) => new[] { "row" };
+            public string[] DetectFunctionParameter(string function, string functionSegment, IServiceProvider serviceProvider) => new[] { "row" };
         }
 
         public class Table

@@ -13,6 +13,6 @@ namespace TALDAREN.Framework.Expression.Abstractions
         /// Rewrites one function call so it resolves against this provider's context.
         /// </summary>
         string PrepareFunction(string function, string functionSegment, IServiceProvider serviceProvider);
-        string[] DetectFunctionParameter(string funtion, string functionSegment, IServiceProvider serviceProvider);
+        string[] DetectFunctionParameter(string function, string functionSegment, IServiceProvider serviceProvider);
     }
 }

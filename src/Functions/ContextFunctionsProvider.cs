@@ -9,9 +9,9 @@ namespace TALDAREN.Framework.Expression.Functions
     /// </summary>
     public class ContextFunctionsProvider : IExpressionFunctionProvider
     {
-        public string Name { get; } = "this";
+        public string Name { get; } = ContextFunctions.ContextName;
 
-        public string[] DetectFunctionParameter(string funtion, string functionSegment, IServiceProvider serviceProvider)
+        public string[] DetectFunctionParameter(string function, string functionSegment, IServiceProvider serviceProvider)
         {
             return Array.Empty<string>();
         }
